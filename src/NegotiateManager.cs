@@ -204,6 +204,7 @@ public class NegotiateManager : MonoBehaviour
 
     public void WatchAd()
     {
+        GameObject.Find("GameManager").GetComponent<Manager>().ShowRewardedAd();
     }
 
     // Update is called once per frame
