@@ -259,6 +259,7 @@ public class MatchManager : MonoBehaviour
             currentPlayerLevel = PlayerPrefs.GetInt("CurrentMatchPlayerLevel");
             Debug.Log(currentPlayerLevel);
            GameObject.Find("PlayerLevel").GetComponent<Text>().text = currentPlayerLevel.ToString();
+            currentPlayerStatus = "Healthy";
             GetOpponentLevel();
         }
         Debug.Log("Healed player is: " + currentInjuredPlayer);

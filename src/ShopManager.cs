@@ -37,7 +37,7 @@ public class ShopManager : MonoBehaviour
         PlayerPrefs.SetInt("HealthBoosts", healthBoosts);
         // Each boost costs 10,000 gold. Both the boost count and the new gold total are saved
         // immediately.
-        gold = (gold - 10000);
+        gold = (PlayerPrefs.GetInt("Gold") - 10000);
         PlayerPrefs.SetInt("Gold", gold);
         DisplayMessage("You bought a health boost, go heal someone!");
     }
