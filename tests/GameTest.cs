@@ -35,8 +35,6 @@ public abstract class GameTest
 
     protected static bool Active(string name) => Object(name).activeInHierarchy;
 
-    protected static Manager Game => Object("GameManager").GetComponent<Manager>();
-
     /// <summary>Runs SQL on the save's database, $value bound to value; gives the first column of the first row.</summary>
     protected static string Sql(string sql, object value = null)
     {
