@@ -5,14 +5,19 @@ using Xunit;
 /// <summary>Jobs 7 to 9: a match, injuries and health boosts, with the rules of a round and of the match's end.</summary>
 public class MatchTests : GameTest
 {
-    /// <summary>Picks the first slot of the field position and plays a round; the roll of 0 to 4 comes out 4.</summary>
-    static void Round(int taps)
+    static void Tap(int taps)
     {
-        Run("RosterPanel.SetActive true", "RosterManager.GetPlayerList", "RosterManager.SelectPlayer 0", "Matchmanager.Play");
         for (int i = 0; i < taps; i++)
         {
             Run("Matchmanager.IncreaseCounter");
         }
+    }
+
+    /// <summary>Picks the first slot of the field position and plays a round; the roll of 0 to 4 comes out 4.</summary>
+    static void Round(int taps)
+    {
+        Run("RosterPanel.SetActive true", "RosterManager.GetPlayerList", "RosterManager.SelectPlayer 0", "Matchmanager.Play");
+        Tap(taps);
         Fix(() => Random.Range(0, 5), 4);
         Run("wait 6");
     }
@@ -47,10 +52,7 @@ public class MatchTests : GameTest
         Assert.Equal("MID", Player("Position", Text("PlayerName - Op")));
 
         Run("Matchmanager.Play");
-        for (int i = 0; i < 60; i++)
-        {
-            Run("Matchmanager.IncreaseCounter");
-        }
+        Tap(60);
         Run("wait 2");
         Assert.Equal(int.Parse(Text("PlayerLevel")) + 1, int.Parse(Player("Current", mid)));
         Assert.Equal(("1", "90"), (Player("RoundsWon", mid), Player("Stamina", mid)));
@@ -106,10 +108,7 @@ public class MatchTests : GameTest
         Sql("UPDATE PlayerList SET Starting = 0, Current = 0 WHERE Owned = 'Y'");
         Run("GameManager.LoadMatch", "RosterManager.SelectPlayer 0", "Matchmanager.Play");
         int tie = 3 * (int.Parse(Text("PlayerLevel - Op")) + 4 - int.Parse(Text("PlayerLevel")));
-        for (int i = 0; i < tie + taps; i++)
-        {
-            Run("Matchmanager.IncreaseCounter");
-        }
+        Tap(tie + taps);
         Fix(() => Random.Range(0, 5), 4);
         Run("wait 6");
         Assert.Equal(next, Text("FieldPosition"));
@@ -143,10 +142,7 @@ public class MatchTests : GameTest
         Sql("UPDATE PlayerList SET Stamina = 5, Current = Potential WHERE Owned = 'Y'");
         string mid = Owned("MID");
         Run("GameManager.LoadMatch", "RosterManager.SelectPlayer 0", "Matchmanager.Play");
-        for (int i = 0; i < 60; i++)
-        {
-            Run("Matchmanager.IncreaseCounter");
-        }
+        Tap(60);
         Fix(() => { Random.Range(0, 5); Random.Range(0, 2); Random.Range(0, 3); return Random.Range(0, 2); }, 1);
         Run("wait 2");
         Assert.Equal(("0", Player("Potential", mid), "Injured"), (Player("Stamina", mid), Player("Current", mid), Player("Status", mid)));
