@@ -86,11 +86,15 @@ public static class Program
         return type == typeof(int) ? int.Parse(argument) : type == typeof(bool) ? bool.Parse(argument) : argument;
     }
 
-    /// <summary>Prints the screen: the active texts and sprites, and what the active behaviours' OnGUI draws.</summary>
+    /// <summary>Prints the screen: the active bare objects (panels, buttons) by name, texts and sprites, and what the active behaviours' OnGUI draws.</summary>
     static void Show()
     {
         foreach (GameObject gameObject in Host.objects.Where(o => o.activeInHierarchy))
         {
+            if (gameObject.GetComponent<Component>() == null)
+            {
+                Console.WriteLine(gameObject.name);
+            }
             Text text = gameObject.GetComponent<Text>();
             if (text != null && text.enabled && text.text != "")
             {

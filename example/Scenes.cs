@@ -102,7 +102,7 @@ public static class Scenes
                 {
                     GameObject slot = With<Image>(i.ToString(), rosterPanel);
                     slot.AddComponent<PlayerStatus>().gameManager = gameManager;
-                    With<Image>("InjuryMarker", slot);
+                    With<Image>("InjuryMarker", slot).GetComponent<Image>().sprite = Resources.Load<Sprite>("InjuryMarker");
                     With<Text>("SlotName", slot);
                 }
                 With<SpriteRenderer>("Field");
