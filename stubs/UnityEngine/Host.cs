@@ -21,9 +21,13 @@ namespace UnityEngine
         public static void Advance(float seconds)
         {
             float end = time + seconds;
-            while (timers.Count > 0 && timers.Min(t => t.due) <= end)
+            while (timers.Count > 0)
             {
-                var timer = timers.OrderBy(t => t.due).First();
+                var timer = timers.MinBy(t => t.due);
+                if (timer.due > end)
+                {
+                    break;
+                }
                 timers.Remove(timer);
                 time = timer.due;
                 Call(timer.behaviour, timer.method);
