@@ -61,7 +61,7 @@ public class DemoEasySQLiteDynamicController : MonoBehaviour {
 	}
 
 	private List<DynamicItem> QueryRecord(){
-		return dynamicDB.Select<DynamicItem> ("SELECT Name FROM PlayerList WHERE Potential = '93'");
+		return dynamicDB.Select<DynamicItem> ("SELECT * FROM DynamicItem");
 	}
 
 	/// <summary>

@@ -1,4 +1,8 @@
+using System.Collections;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>Jobs 10 to 15: shop, rewarded ad, hub events, navigation and the database demos.</summary>
@@ -97,6 +101,11 @@ public class HubTests : GameTest
         string log = Output(() => Start("DemoEasySQLiteDynamic"));
         Assert.Contains("Leo Santaner", log);
         Assert.DoesNotContain("can't find table", log);
+
+        Sql("INSERT INTO DynamicItem VALUES (7, 'Ball', 3)");
+        SceneManager.LoadScene("DemoEasySQLiteDynamic");
+        IList list = (IList)typeof(DemoEasySQLiteDynamicController).GetField("list", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Object("DemoEasySQLiteDynamicController").GetComponent<DemoEasySQLiteDynamicController>());
+        Assert.Equal("7 Ball 3", string.Join(" ", list.Cast<object>().SelectMany(item => item.GetType().GetProperties().Select(p => p.GetValue(item)))));
     }
 
     [Fact]
