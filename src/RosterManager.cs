@@ -70,8 +70,8 @@ public class RosterManager : MonoBehaviour
         roster = gameManager.GetComponent<Manager>().GetRoster(position);
         rosterCount = roster.Count;
         // Slots are scene objects named "0" to "39", and each roster entry takes the slot with its
-        // index. Entries beyond 40 have no slot.
-        for (int i = 0; i < roster.Count; i++)
+        // index. Entries beyond 40 have no slot, so only the first 40 are shown.
+        for (int i = 0; i < roster.Count && i < 40; i++)
         {
             GameObject.Find(i.ToString()).GetComponent<Image>().enabled = true;
             GameObject.Find(i.ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(roster[i]);

@@ -70,6 +70,15 @@ public class MatchTests : GameTest
         Assert.Equal((50000, 1, 1), (PlayerPrefs.GetInt("Gold"), PlayerPrefs.GetInt("GamesPlayed"), PlayerPrefs.GetInt("MatchPlayed")));
     }
 
+    [Fact]
+    public void RosterFillsItsFortySlotsFromALargerRoster()
+    {
+        StartNewGame();
+        Sql("WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 40) INSERT INTO PlayerList SELECT 'Extra ' || i, 'MID', 1, 60, 10, 10, 100, 'Healthy', 'Y', 0, 0 FROM n");
+        Run("GameManager.LoadMatch");
+        Assert.Equal("Extra 39", Object("39").GetComponentInChildren<Text>().text);
+    }
+
     [Theory]
     [InlineData("", 60, "Won", 30000)]
     [InlineData("ATT", 60, "Tied", 20000)]
