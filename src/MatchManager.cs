@@ -693,10 +693,14 @@ public class MatchManager : MonoBehaviour
 
     /// <summary>
     /// Quitting mid-match runs EndGame, which counts as a loss in the round check below, even
-    /// though the gold for the scoreline has already been added.
+    /// though the gold for the scoreline has already been added. A match that has already ended
+    /// at its round limit is not ended again.
     /// </summary>
     void OnApplicationQuit()
     {
-        EndGame();
+        if (maxRound > round)
+        {
+            EndGame();
+        }
     }
 }

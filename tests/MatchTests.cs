@@ -68,6 +68,8 @@ public class MatchTests : GameTest
         Assert.Equal("You Won!", Text("FinalWinner"));
         Assert.Equal(mid, Text("ManoftheMatch"));
         Assert.Equal((50000, 1, 1), (PlayerPrefs.GetInt("Gold"), PlayerPrefs.GetInt("GamesPlayed"), PlayerPrefs.GetInt("MatchPlayed")));
+        Run("GameManager.QuitGame");
+        Assert.Equal((50000, 1), (PlayerPrefs.GetInt("Gold"), PlayerPrefs.GetInt("GamesPlayed")));
     }
 
     [Fact]
