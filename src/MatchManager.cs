@@ -295,9 +295,9 @@ public class MatchManager : MonoBehaviour
     {
         if (currentPlayer != null)
         {
-            // At stamina 50 or below there is a one-in-two chance of injury, since
-            // Random.Range(0,2) returns 0 or 1.
-            if(currentPlayerStamina <= 50)
+            // At stamina 1 to 50 there is a one-in-two chance of injury, since
+            // Random.Range(0,2) returns 0 or 1. At stamina 0 the card is always injured.
+            if(currentPlayerStamina > 0 && currentPlayerStamina <= 50)
             {
                 if (Random.Range(0,2) >= 1)
                 {
@@ -316,6 +316,7 @@ public class MatchManager : MonoBehaviour
                 Debug.Log(currentPlayer + " Is injured now");
                 currentPlayerStatus = "Injured";
                 gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Status ='Injured' WHERE Name = '" + Escape(currentInjuredPlayer) + "'");
+                ActivateInjuryPanel();
             }
         }
     }
