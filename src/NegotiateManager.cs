@@ -97,7 +97,7 @@ public class NegotiateManager : MonoBehaviour
     public void UpdateGold()
     {
         gold = PlayerPrefs.GetInt("Gold");
-        GameObject.Find("GoldText").GetComponent<Text>().text = gold.ToString("n0");
+        GameObject.Find("GoldText").GetComponent<Text>().text = "Gold: " + gold.ToString("n0");
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ public class HubTests : GameTest
     {
         StartNewGame("Recruit");
         Run("GameManager.FindPlayer ATT", "GameManager.LoadNegotiate 1", "NegotiateManager.WatchAd");
-        Assert.Equal((23000, "23,000"), (PlayerPrefs.GetInt("Gold"), Text("GoldText")));
+        Assert.Equal((23000, "Gold: 23,000"), (PlayerPrefs.GetInt("Gold"), Text("GoldText")));
     }
 
     /// <summary>Back to the hub after a match, with the renewal roll of 1 to 9 coming out 1.</summary>
