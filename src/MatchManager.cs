@@ -46,15 +46,6 @@ public class MatchManager : MonoBehaviour
 
     private int round = 1;
 
-    /// <summary>
-    /// Doubles single quotes so names can be put inside the quoted SQL literals used below. Null
-    /// passes through as null.
-    /// </summary>
-    static string Escape(string value)
-    {
-        return value == null ? null : value.Replace("'", "''");
-    }
-
     void Start()
     {
         playersParent.SetActive(false);
@@ -158,16 +149,16 @@ public class MatchManager : MonoBehaviour
         else if (currentPlayerPosition == "ATT") { opponentPlayerPosition = "DEF"; }
         // Opponents are drawn from cards within 10 potential either side of the user's card, at
         // the mirrored field position, in random order, one row.
-        int player1Potential = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Potential from PlayerList WHERE Name = '" + Escape(currentPlayer) + "'");
+        int player1Potential = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Potential from PlayerList WHERE Name = '" + Manager.EscapeSql(currentPlayer) + "'");
 
         opponentPlayer = gameManager.GetComponent<Manager>().ExecuteReturnStringQuery("SELECT Name from PlayerList " +
             "WHERE Potential BETWEEN '" + (player1Potential - 10) + "' AND '" + (player1Potential + 10) + "' AND " +
-            "Position = '" + Escape(opponentPlayerPosition) + "' Order by RANDOM() Limit 1");
+            "Position = '" + Manager.EscapeSql(opponentPlayerPosition) + "' Order by RANDOM() Limit 1");
         GetOpponentLevel();
     }
     void GetOpponentLevel()
     {
-        opponentPlayerLevel = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Starting from PlayerList WHERE Name = '" + Escape(opponentPlayer) + "'");
+        opponentPlayerLevel = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Starting from PlayerList WHERE Name = '" + Manager.EscapeSql(opponentPlayer) + "'");
         // An injured card has its level forced to 10 in CurrentPlayer, so the growth offset is
         // skipped for it.
         if (currentPlayerStatus != "Injured")
@@ -263,11 +254,11 @@ public class MatchManager : MonoBehaviour
             GetOpponentLevel();
         }
         Debug.Log("Healed player is: " + currentInjuredPlayer);
-        gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Status ='Healthy' WHERE Name = '" + Escape(currentInjuredPlayer) + "'");
+        gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Status ='Healthy' WHERE Name = '" + Manager.EscapeSql(currentInjuredPlayer) + "'");
         Debug.Log("Stamina: " + currentInjuredPlayer);
         // Healing also restores stamina to the maximum of 100, both in the database and for the
         // current round.
-        gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Stamina = 100 WHERE Name = '" + Escape(currentInjuredPlayer) + "'");//Reset stamina after healing
+        gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Stamina = 100 WHERE Name = '" + Manager.EscapeSql(currentInjuredPlayer) + "'");//Reset stamina after healing
         currentPlayerStamina = 100;
         currentInjuredPlayerStatus = "Healthy";
         injuryPanel.SetActive(false);
@@ -305,7 +296,7 @@ public class MatchManager : MonoBehaviour
                     currentInjuredPlayerStatus = currentPlayerStatus;
                     Debug.Log(currentPlayer + " Is injured now");
                     currentPlayerStatus = "Injured";
-                    gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Status ='Injured' WHERE Name = '" + Escape(currentInjuredPlayer) + "'");
+                    gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Status ='Injured' WHERE Name = '" + Manager.EscapeSql(currentInjuredPlayer) + "'");
                     ActivateInjuryPanel();
                 }
                 else { Debug.Log(currentPlayer + " almost got injured"); }
@@ -315,7 +306,7 @@ public class MatchManager : MonoBehaviour
                 currentInjuredPlayer = currentPlayer;
                 Debug.Log(currentPlayer + " Is injured now");
                 currentPlayerStatus = "Injured";
-                gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Status ='Injured' WHERE Name = '" + Escape(currentInjuredPlayer) + "'");
+                gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Status ='Injured' WHERE Name = '" + Manager.EscapeSql(currentInjuredPlayer) + "'");
                 ActivateInjuryPanel();
             }
         }
@@ -399,7 +390,7 @@ public class MatchManager : MonoBehaviour
         // Each round costs 10 stamina, floored at 0 before it is written to the database.
         currentPlayerStamina = currentPlayerStamina - 10;
         if(currentPlayerStamina < 0) { currentPlayerStamina = 0; }
-        gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Stamina = " + currentPlayerStamina + " WHERE Name ='" + Escape(currentPlayer) + "'");
+        gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Stamina = " + currentPlayerStamina + " WHERE Name ='" + Manager.EscapeSql(currentPlayer) + "'");
     }
     void PlayAudio()
     {
@@ -573,11 +564,11 @@ public class MatchManager : MonoBehaviour
         List<string> myPlayers = gameManager.GetComponent<Manager>().GetAllOwned();
         for (int i = 0; i < myPlayers.Count; i++)
         {
-            int currentPlayerStamina = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Stamina FROM PlayerList WHERE Name = '" + Escape(myPlayers[i]) + "'");
+            int currentPlayerStamina = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Stamina FROM PlayerList WHERE Name = '" + Manager.EscapeSql(myPlayers[i]) + "'");
             // After each finished match every owned card regains 20 stamina, capped at 100.
             // Example: 90 becomes 100.
             currentPlayerStamina = Mathf.Min(100, currentPlayerStamina + 20);
-            gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Stamina = " + currentPlayerStamina + " WHERE Name = '" + Escape(myPlayers[i]) + "'");
+            gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Stamina = " + currentPlayerStamina + " WHERE Name = '" + Manager.EscapeSql(myPlayers[i]) + "'");
         }
     }
     void AddGold(int goldAdd)
@@ -667,7 +658,7 @@ public class MatchManager : MonoBehaviour
         {
             currentPlayerLevel = currentPlayerLevel + 1;
             Debug.Log("currentplayer level increased to: " + currentPlayerLevel);
-            gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Current = '" + currentPlayerLevel + "' WHERE Name = '" + Escape(currentPlayer) + "'");
+            gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Current = '" + currentPlayerLevel + "' WHERE Name = '" + Manager.EscapeSql(currentPlayer) + "'");
 
         }
     }

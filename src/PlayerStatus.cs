@@ -27,7 +27,7 @@ public class PlayerStatus : MonoBehaviour
     /// </summary>
     public void CheckStatus(string playerName)
     {
-        status = gameManager.GetComponent<Manager>().ExecuteReturnStringQuery("SELECT Status FROM PlayerList WHERE Name = '" + EscapeSql(playerName) + "'");
+        status = gameManager.GetComponent<Manager>().ExecuteReturnStringQuery("SELECT Status FROM PlayerList WHERE Name = '" + Manager.EscapeSql(playerName) + "'");
         if(status == "Injured")
         {
             Debug.Log(playerName + " is injured");
@@ -36,14 +36,5 @@ public class PlayerStatus : MonoBehaviour
             // is the injury marker.
             gameObject.GetComponentsInChildren<Image>()[1].enabled = true;
         } else { gameObject.GetComponentsInChildren<Image>()[1].enabled = false; }
-    }
-
-    /// <summary>
-    /// Doubles each single quote so the name stays one SQL string literal. Null passes through as
-    /// null.
-    /// </summary>
-    private static string EscapeSql(string value)
-    {
-        return value == null ? null : value.Replace("'", "''");
     }
 }

@@ -87,12 +87,12 @@ public class RosterManager : MonoBehaviour
     /// </summary>
     public void SetCurrentPlayer()
     {
-        currentPlayerPosition = gameManager.GetComponent<Manager>().ExecuteReturnStringQuery("SELECT Position FROM PlayerList WHERE Name = '" + EscapeSql(currentPlayer) + "'");
-        currentPlayerLevel = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Current FROM PlayerList WHERE Name = '" + EscapeSql(currentPlayer) + "'");
-        currentPlayerPotential = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Potential FROM PlayerList WHERE Name = '" + EscapeSql(currentPlayer) + "'");
-        currentPlayerStatus = gameManager.GetComponent<Manager>().ExecuteReturnStringQuery("SELECT Status FROM PlayerList WHERE Name = '" + EscapeSql(currentPlayer) + "'");
-        currentPlayerStarting = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Starting FROM PlayerList WHERE Name = '" + EscapeSql(currentPlayer) + "'");
-        currentPlayerStamina = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Stamina FROM PlayerList WHERE Name = '" + EscapeSql(currentPlayer) + "'");
+        currentPlayerPosition = gameManager.GetComponent<Manager>().ExecuteReturnStringQuery("SELECT Position FROM PlayerList WHERE Name = '" + Manager.EscapeSql(currentPlayer) + "'");
+        currentPlayerLevel = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Current FROM PlayerList WHERE Name = '" + Manager.EscapeSql(currentPlayer) + "'");
+        currentPlayerPotential = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Potential FROM PlayerList WHERE Name = '" + Manager.EscapeSql(currentPlayer) + "'");
+        currentPlayerStatus = gameManager.GetComponent<Manager>().ExecuteReturnStringQuery("SELECT Status FROM PlayerList WHERE Name = '" + Manager.EscapeSql(currentPlayer) + "'");
+        currentPlayerStarting = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Starting FROM PlayerList WHERE Name = '" + Manager.EscapeSql(currentPlayer) + "'");
+        currentPlayerStamina = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Stamina FROM PlayerList WHERE Name = '" + Manager.EscapeSql(currentPlayer) + "'");
         PlayerPrefs.SetString("CurrentMatchPlayer", currentPlayer);
         PlayerPrefs.SetString("CurrentMatchPlayerStatus", currentPlayerStatus);
         PlayerPrefs.SetInt("CurrentMatchPlayerLevel", currentPlayerLevel);
@@ -147,7 +147,7 @@ public class RosterManager : MonoBehaviour
         // The slot's label text is used as the database name, so labels must match PlayerList
         // names exactly.
         currentPlayer = player.GetComponentInChildren<Text>().text;
-        currentPlayerStatus = gameManager.GetComponent<Manager>().ExecuteReturnStringQuery("SELECT Status FROM PlayerList WHERE Name = '" + EscapeSql(currentPlayer) + "'");
+        currentPlayerStatus = gameManager.GetComponent<Manager>().ExecuteReturnStringQuery("SELECT Status FROM PlayerList WHERE Name = '" + Manager.EscapeSql(currentPlayer) + "'");
         Debug.Log("CurrentPlayer is :" + currentPlayer);
         if (healthToggle)
         {
@@ -156,8 +156,8 @@ public class RosterManager : MonoBehaviour
             {
                 currentPlayerStamina = 100;
                 // Stamina and status are written as two separate updates.
-                gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Stamina = 100 WHERE Name = '" + EscapeSql(currentPlayer) + "'");
-                gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Status = 'Healthy' WHERE Name = '" + EscapeSql(currentPlayer) + "'");
+                gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Stamina = 100 WHERE Name = '" + Manager.EscapeSql(currentPlayer) + "'");
+                gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Status = 'Healthy' WHERE Name = '" + Manager.EscapeSql(currentPlayer) + "'");
                 player.GetComponentsInChildren<Image>()[1].enabled = false;
                 Debug.Log(currentPlayer + " is healed");
                 healthBoosts--;
@@ -175,13 +175,5 @@ public class RosterManager : MonoBehaviour
         }
         
             
-    }
-
-    /// <summary>
-    /// Same escaping as in PlayerStatus: each ' becomes ''.
-    /// </summary>
-    private static string EscapeSql(string value)
-    {
-        return value == null ? null : value.Replace("'", "''");
     }
 }
