@@ -158,11 +158,8 @@ public class Manager : MonoBehaviour
     // Shop
     public void UnlockAllLevels()
     {
-        // The value read is overwritten straight away; level 5 stands for every level unlocked.
-        int level = PlayerPrefs.GetInt("Level");
-
-        level = 5;
-        PlayerPrefs.SetInt("Level", level);
+        // Level 5 stands for every level unlocked.
+        PlayerPrefs.SetInt("Level", 5);
 
         GameObject.Find("ShopManager").GetComponent<ShopManager>().DisplayMessage("You've unlocked All Levels!");
 
@@ -184,11 +181,10 @@ public class Manager : MonoBehaviour
     public void FindPlayer(string playerPosition)
     {
         int level = PlayerPrefs.GetInt("Level");
-        string findPlayer;
 
         // Only unowned players at or below the unlocked level can be scouted. RANDOM() with Limit
         // 1 picks a single player, or none when no candidate is left.
-        findPlayer = "SELECT Name FROM PlayerList WHERE Level <= '" + level + "' AND Owned = 'N' AND Position ='" + EscapeSql(playerPosition) + "'  Order by RANDOM() Limit 1";
+        string findPlayer = "SELECT Name FROM PlayerList WHERE Level <= '" + level + "' AND Owned = 'N' AND Position ='" + EscapeSql(playerPosition) + "'  Order by RANDOM() Limit 1";
         currentPlayerToRecruit =  dynamicDB.SelectString(findPlayer);
         PlayerPrefs.SetString("currentPlayerToRecruit", currentPlayerToRecruit);
         PlayerPrefs.SetString("currentPlayerToRecruitPosition", playerPosition);
@@ -255,54 +251,41 @@ public class Manager : MonoBehaviour
 
     private int ReturnPotential(string name)
     {
-        int returnPotential = dynamicDB.SelectInt("SELECT Potential FROM PlayerList WHERE Name = '" + EscapeSql(name) + "'");
-
-        return returnPotential;
+        return dynamicDB.SelectInt("SELECT Potential FROM PlayerList WHERE Name = '" + EscapeSql(name) + "'");
     }
 
     private void GetPotential(string name)
     {
         string findPotential = "SELECT Potential FROM PlayerList WHERE Name = '" + EscapeSql(name) + "'";
-        int potential = 0;
-        int current = 0;
         
-        potential = dynamicDB.SelectInt(findPotential);
+        int potential = dynamicDB.SelectInt(findPotential);
         PlayerPrefs.SetInt("CurrentPlayerPotential", potential);
         
         // The starting value is always 50 below potential, for example potential 80 gives 30.
-        current = potential - 50;
-        PlayerPrefs.SetInt("CurrentPlayerStarting", current);
+        PlayerPrefs.SetInt("CurrentPlayerStarting", potential - 50);
     }
 
     public List<string> GetRoster(string position)
     {
 
-        List <string>output =  dynamicDB.ExecuteSelectString("SELECT * FROM PlayerList WHERE Owned = 'Y' AND Position = '" + EscapeSql(position) + "' ");
-
-        return output;
+        return dynamicDB.ExecuteSelectString("SELECT * FROM PlayerList WHERE Owned = 'Y' AND Position = '" + EscapeSql(position) + "' ");
     }
 
         public List<string> GetRenewalList()
     {
 
         // Selects owned players whose games played is a multiple of 5, which includes 0.
-        List <string>output =  dynamicDB.ExecuteSelectString("SELECT * FROM PlayerList WHERE Owned = 'Y' AND GamesPlayed % 5 = 0");
-
-        return output;
+        return dynamicDB.ExecuteSelectString("SELECT * FROM PlayerList WHERE Owned = 'Y' AND GamesPlayed % 5 = 0");
     }
 
     public List<string> AllDB()
     {
-        List <string>output =  dynamicDB.ExecuteSelectString("SELECT * FROM PlayerList");
-
-        return output;
+        return dynamicDB.ExecuteSelectString("SELECT * FROM PlayerList");
     }
 
         public List<string> GetAllOwned()
     {
-        List <string>output =  dynamicDB.ExecuteSelectString("SELECT * FROM PlayerList WHERE Owned = 'Y'");
-
-        return output;
+        return dynamicDB.ExecuteSelectString("SELECT * FROM PlayerList WHERE Owned = 'Y'");
     }
 
     /// <summary>
@@ -409,12 +392,9 @@ public class Manager : MonoBehaviour
 
     public string ReturnMotm()
     {
-        string motmName;
         // RoundsWon above 0 means a player with no round won is never man of the match; with none
         // qualifying the result is whatever SelectString returns for no row.
-        motmName = ExecuteReturnStringQuery("SELECT Name FROM PlayerList WHERE RoundsWon > '0' AND Owned = 'Y'Order by RoundsWon DESC Limit 1");
-
-        return motmName;
+        return ExecuteReturnStringQuery("SELECT Name FROM PlayerList WHERE RoundsWon > '0' AND Owned = 'Y'Order by RoundsWon DESC Limit 1");
     }
 
         private void ResetGamesPlayedAll()
@@ -430,18 +410,12 @@ public class Manager : MonoBehaviour
 
     public string ExecuteReturnStringQuery(string query)
     {
-        string output = null;
-        output = dynamicDB.SelectString(query);
-
-        return output;
+        return dynamicDB.SelectString(query);
     }
 
      public int ExecuteReturnIntQuery(string query)
     {
-        int output = 0;
-        output = dynamicDB.SelectInt(query);
-
-        return output;
+        return dynamicDB.SelectInt(query);
     }
 
 
@@ -491,8 +465,7 @@ public class Manager : MonoBehaviour
         for(int i = 0; i < all.Count; i++)
         {
             int startingAttributes = ExecuteReturnIntQuery("SELECT Starting FROM PlayerList WHERE Name = '" + EscapeSql(all[i]) + "'");
-            int totalAttributes = startingAttributes;
-            UpdateDB("UPDATE PlayerList SET Current = " + totalAttributes + " WHERE Name = '" + EscapeSql(all[i]) + "'");
+            UpdateDB("UPDATE PlayerList SET Current = " + startingAttributes + " WHERE Name = '" + EscapeSql(all[i]) + "'");
         }
     }
 
