@@ -167,9 +167,9 @@ public class Manager : MonoBehaviour
 
     public void ActivateSure()
     {
-        int gold = PlayerPrefs.GetInt("Level");
+        int level = PlayerPrefs.GetInt("Level");
         
-        if(gold >= 1)
+        if(level >= 1)
         {
         }
         else

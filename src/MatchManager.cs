@@ -564,11 +564,11 @@ public class MatchManager : MonoBehaviour
         List<string> myPlayers = gameManager.GetComponent<Manager>().GetAllOwned();
         for (int i = 0; i < myPlayers.Count; i++)
         {
-            int currentPlayerStamina = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Stamina FROM PlayerList WHERE Name = '" + Manager.EscapeSql(myPlayers[i]) + "'");
+            int playerStamina = gameManager.GetComponent<Manager>().ExecuteReturnIntQuery("SELECT Stamina FROM PlayerList WHERE Name = '" + Manager.EscapeSql(myPlayers[i]) + "'");
             // After each finished match every owned card regains 20 stamina, capped at 100.
             // Example: 90 becomes 100.
-            currentPlayerStamina = Mathf.Min(100, currentPlayerStamina + 20);
-            gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Stamina = " + currentPlayerStamina + " WHERE Name = '" + Manager.EscapeSql(myPlayers[i]) + "'");
+            playerStamina = Mathf.Min(100, playerStamina + 20);
+            gameManager.GetComponent<Manager>().UpdateDB("UPDATE PlayerList SET Stamina = " + playerStamina + " WHERE Name = '" + Manager.EscapeSql(myPlayers[i]) + "'");
         }
     }
     void AddGold(int goldAdd)
