@@ -200,7 +200,6 @@ public class MatchManager : MonoBehaviour
         playButton.SetActive(false);
         playClick.SetActive(false);
         rosterPick.SetActive(false);
-        rosterPick.SetActive(false);
         booster.SetActive(true);
         powerBar.SetActive(true);
         powerBar.GetComponent<Image>().sprite = Resources.Load<Sprite>("emptybar");

@@ -76,8 +76,8 @@ public class RosterManager : MonoBehaviour
             GameObject.Find(i.ToString()).GetComponent<Image>().enabled = true;
             GameObject.Find(i.ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(roster[i]);
             GameObject.Find(i.ToString()).GetComponentInChildren<Text>().enabled = true;
-            GameObject.Find(i.ToString()).GetComponentInChildren<Text>().text = roster[i].ToString();
-            GameObject.Find(i.ToString()).GetComponent<PlayerStatus>().CheckStatus(roster[i].ToString());
+            GameObject.Find(i.ToString()).GetComponentInChildren<Text>().text = roster[i];
+            GameObject.Find(i.ToString()).GetComponent<PlayerStatus>().CheckStatus(roster[i]);
         }
         Debug.Log("My roster has " + roster.Count + " players");
     }
