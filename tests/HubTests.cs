@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Jobs 10 to 15: shop, rewarded ad, hub events, navigation and the database demos.</summary>
+/// <summary>Shop, rewarded ad, hub events, navigation and the database demos.</summary>
 public class HubTests : GameTest
 {
     [Fact]

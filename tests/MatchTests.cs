@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 7 to 9: a match, injuries and health boosts, with the rules of a round and of the match's end.</summary>
+/// <summary>A match, injuries and health boosts, with the rules of a round and of the match's end.</summary>
 public class MatchTests : GameTest
 {
     static void Tap(int taps)

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1 to 6: new game, reset prompt, scouting, negotiation and the start of a match.</summary>
+/// <summary>New game, reset prompt, scouting, negotiation and the start of a match.</summary>
 public class ScoutingTests : GameTest
 {
     [Fact]
