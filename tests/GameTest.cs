@@ -50,6 +50,8 @@ public abstract class GameTest
 
     protected static string Owned(string position) => Sql("SELECT Name FROM PlayerList WHERE Owned = 'Y' AND Position = $value", position);
 
+    protected static string Player(string column, string name) => Sql("SELECT " + column + " FROM PlayerList WHERE Name = $value", name);
+
     /// <summary>Seeds the engine's Random so that the next draw, as the game makes it, comes out as wanted.</summary>
     protected static void Fix(Func<int> draw, int wanted)
     {

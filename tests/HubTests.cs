@@ -55,14 +55,14 @@ public class HubTests : GameTest
         Sql("UPDATE PlayerList SET GamesPlayed = 5");
         AfterMatch(3);
         string name = Text("ActionPanelTitle");
-        Assert.Equal("Y", Sql("SELECT Owned FROM PlayerList WHERE Name = $value", name));
+        Assert.Equal("Y", Player("Owned", name));
         Run("LoadingManager.ResetPlayerGamesPlayed ActionPanelTitle");
-        Assert.Equal(0, Int("SELECT GamesPlayed FROM PlayerList WHERE Name = $value", name));
+        Assert.Equal("0", Player("GamesPlayed", name));
 
         Run("LoadingManager.ReNegotiate");
-        Assert.Equal((name, Sql("SELECT Current FROM PlayerList WHERE Name = $value", name)), (Text("PlayerName"), Text("Starting")));
+        Assert.Equal((name, Player("Current", name)), (Text("PlayerName"), Text("Starting")));
         Run("NegotiateManager.LoadScene");
-        Assert.Equal("N", Sql("SELECT Owned FROM PlayerList WHERE Name = $value", name));
+        Assert.Equal("N", Player("Owned", name));
         Assert.True(Active("LoadingManager"));
     }
 

@@ -33,8 +33,6 @@ public class MatchTests : GameTest
         }
     }
 
-    static string Player(string column, string name) => Sql("SELECT " + column + " FROM PlayerList WHERE Name = $value", name);
-
     static bool InjuryMarker => Object("0").GetComponentsInChildren<Image>()[1].enabled;
 
     [Fact]

@@ -99,7 +99,7 @@ public class ScoutingTests : GameTest
 
         int offer = Cost;
         Run("NegotiateManager.ChangeOffer -100000", "NegotiateManager.Negotiate");
-        Assert.Equal("Y", Sql("SELECT Owned FROM PlayerList WHERE Name = $value", name));
+        Assert.Equal("Y", Player("Owned", name));
         Assert.Equal(20000 - offer, PlayerPrefs.GetInt("Gold"));
         Assert.True(Active("Panel"));
 
